@@ -94,6 +94,7 @@ public class MouseOrbitImproved : MonoBehaviour
 					{
 						distance -= Vector2.Distance(touchOne.deltaPosition, touchTwo.deltaPosition) * pinchSpeed / 10f;
 					}
+					distance = Mathf.Clamp(distance, minDistance, maxDistance);
 					// lastDist starts at 0, so the first pinch frame always counts as spreading.
 					lastDist = curDist;
 					ManualRotate();
