@@ -176,16 +176,16 @@ public static class Program
 				break;
 			case "call":
 				if (words.Length > 3)
-					Object(words[1]).SendMessage(words[2], Argument(string.Join(" ", words, 3, words.Length - 3)));
+					Named(words[1]).SendMessage(words[2], Argument(string.Join(" ", words, 3, words.Length - 3)));
 				else
-					Object(words[1]).SendMessage(words[2]);
+					Named(words[1]).SendMessage(words[2]);
 				break;
 			case "click":
-				var toggle = Object(words[1]).GetComponent<Toggle>();
+				var toggle = Named(words[1]).GetComponent<Toggle>();
 				if (toggle)
 					toggle.isOn = !toggle.isOn;
 				else
-					Object(words[1]).SendMessage("OnMouseDown");
+					Named(words[1]).SendMessage("OnMouseDown");
 				break;
 			case "load":
 				// The scene's first frame runs at once, as it does in the engine.
@@ -203,7 +203,7 @@ public static class Program
 		}
 	}
 
-	static GameObject Object(string name) => Engine.Find(name) ?? throw new Exception("no object named " + name);
+	static GameObject Named(string name) => Engine.Find(name) ?? throw new Exception("no object named " + name);
 
 	static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 

@@ -33,32 +33,33 @@ public class JobTests
 	static bool Shown(string name) => Find(name) && Find(name).activeInHierarchy;
 	static string Scene => Application.loadedLevelName;
 
+	/// <summary>
+	/// The scene loads the next one after 5 s; WaitAds(true) holds it, WaitAds(false) loads at once.
+	/// </summary>
+	static void AssertLoadsAfterItsWait(string scene, string loader, string next)
+	{
+		Run("load " + scene, "wait 4.9");
+		Assert.Equal(scene, Scene);
+		Run("wait 0.2");
+		Assert.Equal(next, Scene);
+		Run("load " + scene, "call " + loader + " WaitAds true", "wait 6");
+		Assert.Equal(scene, Scene);
+		Run("call " + loader + " WaitAds false", "wait 0.02");
+		Assert.Equal(next, Scene);
+	}
+
 	[Fact]
 	public void PreviewShowsNoAdAndLoadsTheMenuAfterItsWait()
 	{
-		Run("load preview", "wait 4.9");
+		AssertLoadsAfterItsWait("preview", "preview", "menu");
 		Assert.Contains("no ad to show", output.ToString());
-		Assert.Equal("preview", Scene);
-		Run("wait 0.2");
-		Assert.Equal("menu", Scene);
-		Run("load preview", "call preview WaitAds true", "wait 6");
-		Assert.Equal("preview", Scene);
-		Run("call preview WaitAds false", "wait 0.02");
-		Assert.Equal("menu", Scene);
 	}
 
 	[Fact]
 	public void LoadingSceneLoadsTheStoredLevel()
 	{
 		PlayerPrefs.SetString("playerLevel", "garage");
-		Run("load loading", "wait 4.9");
-		Assert.Equal("loading", Scene);
-		Run("wait 0.2");
-		Assert.Equal("garage", Scene);
-		Run("load loading", "call loader WaitAds true", "wait 6");
-		Assert.Equal("loading", Scene);
-		Run("call loader WaitAds false", "wait 0.02");
-		Assert.Equal("garage", Scene);
+		AssertLoadsAfterItsWait("loading", "loader", "garage");
 	}
 
 	[Fact]

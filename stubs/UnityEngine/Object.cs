@@ -162,11 +162,7 @@ namespace UnityEngine
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = new Vector3(1f, 1f, 1f);
 
-		public Transform parent
-		{
-			get { return parentTransform; }
-			set { SetParent(value); }
-		}
+		public Transform parent => parentTransform;
 
 		public Vector3 position
 		{
