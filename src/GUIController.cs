@@ -40,6 +40,8 @@ public class GUIController : MonoBehaviour {
 	private Toggle toggleEsp;
 
 	private GameObject controlGUICurrent;
+	private Color moneyColor;
+	private int colorRuns;
 
 	void Awake()
 	{
@@ -153,13 +155,15 @@ public class GUIController : MonoBehaviour {
 
 	IEnumerator ChangeColor(Color clr)
 	{
-		// Highlights the money text for one second, then restores the color captured when this run
-		// began.
-		var tmpColor = moneyTxt.color;
+		// Highlights the money text for one second after the latest change, then restores the color
+		// captured when the first overlapping run began.
+		if (colorRuns++ == 0)
+			moneyColor = moneyTxt.color;
         moneyTxt.color = clr;
 
         yield return new WaitForSeconds(1f);
-        moneyTxt.color = tmpColor;
+        if (--colorRuns == 0)
+            moneyTxt.color = moneyColor;
 	}
     
 	public void OnToggleConfig()

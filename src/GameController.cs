@@ -97,9 +97,9 @@ public class GameController : MonoBehaviour
 
     public void FinishLineTriggered(string msg)
     {
-        // A finish counts only while time remains. SaveTime freezes the countdown above zero, so
-        // TimeIsOut is never sent afterward.
-        if (timerStarted && timer.GetTime() > 0f)
+        // A finish counts once, only while time remains. SaveTime freezes the countdown above zero,
+        // so TimeIsOut is never sent afterward.
+        if (timerStarted && !isGameOver && timer.GetTime() > 0f)
         {
             timer.SaveTime();
             guiCtrl.ShowCPCounter(msg);

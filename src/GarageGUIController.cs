@@ -21,6 +21,8 @@ public class GarageGUIController : MonoBehaviour {
     public GameObject dialogFreeCoins;
 
     public Text moneyTxt; 
+    private Color moneyColor;
+    private int colorRuns;
 
 	public void CarLocked (bool locked)
 	{
@@ -77,14 +79,17 @@ public class GarageGUIController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Highlights the balance for one second, then restores the color captured when this run began.
+    /// Highlights the balance for one second after the latest change, then restores the color
+    /// captured when the first overlapping run began.
     /// </summary>
     IEnumerator ChangeColor(Color clr)
     {
-        var tmpColor = moneyTxt.color;
+        if (colorRuns++ == 0)
+            moneyColor = moneyTxt.color;
         moneyTxt.color = clr;
 
         yield return new WaitForSeconds(1f);
-        moneyTxt.color = tmpColor;
+        if (--colorRuns == 0)
+            moneyTxt.color = moneyColor;
     }
 }

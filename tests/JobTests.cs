@@ -274,6 +274,8 @@ public class JobTests
 		Run("wait 0.6");
 		Assert.Equal(time, TextOf("timer"));
 		Assert.True(Shown("menuBtn") && !Shown("restartBtn"));
+		Run("call game FinishLineTriggered 3/3");
+		Assert.Equal("Coins: 100", TextOf("coinsTxt"));
 	}
 
 	[Fact]
