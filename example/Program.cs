@@ -159,7 +159,7 @@ public static class Program
 		switch (words[0])
 		{
 			case "wait":
-				for (int i = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / frameTime); i > 0; i--)
+				for (int i = (int)Math.Round(Number(words[1]) / frameTime); i > 0; i--)
 					Engine.Step(frameTime);
 				break;
 			case "key":
