@@ -127,9 +127,9 @@ public class GUIController : MonoBehaviour {
 
 	public void ShowExpandingMessage(string msg)
 	{
-		GameObject floatingMsg = (GameObject)Instantiate(expandingMessages, Vector3.zero, Quaternion.identity);
-		floatingMsg.transform.SetParent(messagesGUI.transform);
-		floatingMsg.GetComponent<Text>().text = msg;
+		GameObject expandingMsg = (GameObject)Instantiate(expandingMessages, Vector3.zero, Quaternion.identity);
+		expandingMsg.transform.SetParent(messagesGUI.transform);
+		expandingMsg.GetComponent<Text>().text = msg;
 	}
 
 	public void ShowCPCounter(string message)

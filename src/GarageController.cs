@@ -85,8 +85,8 @@ public class GarageController : MonoBehaviour {
     public void OnBtnShowRewardedVideo()
     {
 		// A false return shows the no-video dialog instead.
-		var isButton = AdsManager.Instance.ShowAdsReward();
-		if (!isButton)
+		var isVideoShown = AdsManager.Instance.ShowAdsReward();
+		if (!isVideoShown)
 			guiController.ShowDialogNoVideo();
     }
 
