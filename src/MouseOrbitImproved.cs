@@ -108,9 +108,8 @@ public class MouseOrbitImproved : MonoBehaviour
 			var position = new Vector3(0, 0, -distance);
 
 			// Places the camera distance units behind the target along the rotated view direction.
-			var dirNew = rotation * position + target.position;
             transform.rotation = rotation;
-			transform.position = dirNew;
+			transform.position = rotation * position + target.position;
 		}
 	}
 

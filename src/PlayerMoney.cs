@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -41,7 +40,7 @@ public class PlayerMoney : MonoBehaviour
 		if (PlayerPrefs.HasKey("money"))
 		{
 			money = PlayerPrefs.GetInt("money");
-			prefsMd5 = Utilities.Md5Sum(money + String.Empty);
+			prefsMd5 = Utilities.Md5Sum(money.ToString());
 		}
 
 		if (PlayerPrefs.HasKey(key))
@@ -56,9 +55,9 @@ public class PlayerMoney : MonoBehaviour
 		}
 		
 		if (guiCtrl)
-			guiCtrl.ShowMoney(preface + String.Empty + money);
+			guiCtrl.ShowMoney(preface + money);
         else if (garageGuiCtrl)
-            garageGuiCtrl.ShowMoney(preface + String.Empty + money);
+            garageGuiCtrl.ShowMoney(preface + money);
 	}
 
 	public int GetMoney()
@@ -72,9 +71,9 @@ public class PlayerMoney : MonoBehaviour
 		SaveMoney();
 
 		if (guiCtrl)
-			guiCtrl.ShowMoney(preface + String.Empty + money, new Color(1f, 0f, 0f, 0.5f));
+			guiCtrl.ShowMoney(preface + money, new Color(1f, 0f, 0f, 0.5f));
         if (garageGuiCtrl)
-            garageGuiCtrl.ShowMoney(preface + String.Empty + money, new Color(1f, 0f, 0f, 0.5f));
+            garageGuiCtrl.ShowMoney(preface + money, new Color(1f, 0f, 0f, 0.5f));
 
 		if (withSound && sound)
 			GetComponent<AudioSource>().Play();
@@ -83,6 +82,6 @@ public class PlayerMoney : MonoBehaviour
 	void SaveMoney()
 	{
 		PlayerPrefs.SetInt("money", money);
-		PlayerPrefs.SetString(Utilities.moneyVerifyField, Utilities.Md5Sum(money + String.Empty));
+		PlayerPrefs.SetString(Utilities.moneyVerifyField, Utilities.Md5Sum(money.ToString()));
 	}
 }
